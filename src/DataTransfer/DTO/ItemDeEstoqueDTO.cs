@@ -1,0 +1,5 @@
+namespace DataTransfer.DTO {
+    public class ItemDeEstoqueDTO {
+        public int Id { get; set; }
+    }
+}

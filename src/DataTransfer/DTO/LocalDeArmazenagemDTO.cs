@@ -1,0 +1,5 @@
+namespace DataTransfer.DTO {
+    public class LocalDeArmazenagemDTO {
+        public int Id { get; set; }
+    }
+}

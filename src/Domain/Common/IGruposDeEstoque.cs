@@ -1,0 +1,7 @@
+using Domain.Estoques;
+
+namespace Domain.Common {
+    public interface IGruposDeEstoque {
+        GrupoDeEstoqueBO Consulta(int id);
+    }
+}

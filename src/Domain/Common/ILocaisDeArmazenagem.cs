@@ -1,0 +1,7 @@
+using Domain.Estoques;
+
+namespace Domain.Common {
+    public interface ILocaisDeArmazenagem {
+        LocalDeArmazenagemBO ConsultaLocal(int id);
+    }
+}

@@ -1,0 +1,7 @@
+using Domain.Estoques;
+
+namespace Domain.Common {
+    public interface IUnidadesDeMedida {
+        UnidadeDeMedidaBO Consulta(int id);
+    }
+}

@@ -1,0 +1,5 @@
+namespace Domain.Common {
+    public interface IUsuarios {
+        BasicBO ConsultaUsuarioDaSessao();
+    }
+}

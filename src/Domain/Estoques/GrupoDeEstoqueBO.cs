@@ -1,0 +1,5 @@
+namespace Domain.Estoques {
+    public class GrupoDeEstoqueBO : BasicBO {
+        public int IdContaContabil { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Domain.Estoques {
+    public class LocalDeArmazenagemBO : BasicBO {
+        public int IdEmpresa { get; set; }
+        public string Nome { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Domain.Estoques {
+    public class UnidadeDeMedidaBO : BasicBO {
+        public string Abreviatura { get; set; }
+    }
+}
