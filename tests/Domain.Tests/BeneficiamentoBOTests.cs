@@ -66,6 +66,7 @@ namespace Domain.Tests {
             Assert.Equal(new[] { 2, 3, 2 }, movimentos.Skip(1).Select(m => m.IdItem));
             Assert.Equal(new[] { 3.33M, 3.33M, 3.34M }, movimentos.Skip(1).Select(m => m.Valor));
             Assert.Equal(1.665M, movimentos[1].CustoMedio);
+            Assert.Equal(10.00M, Assert.Single(Beneficiamento(Dto(10M)).CriaMovimentosDeEstoque()).Valor);
         }
 
         [Fact]

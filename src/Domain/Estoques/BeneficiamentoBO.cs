@@ -366,7 +366,7 @@ namespace Domain.Estoques {
 
             decimal valorTotalDeEntradas = movimentos.Where(m => m.Natureza == "ENTRADA").Select(m => m.Valor).Sum();
             decimal valorDiferenca = saida.Valor - valorTotalDeEntradas;
-            if (valorDiferenca != 0) {
+            if (valorDiferenca != 0 && movimentos.Last() != saida) {
                 movimentos.Last().Valor += valorDiferenca;
             }
 
