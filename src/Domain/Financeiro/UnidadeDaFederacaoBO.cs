@@ -15,7 +15,7 @@ namespace Domain.Financeiro
             {
                 if (string.Equals(_Sigla, value, StringComparison.Ordinal)) return;
                 _Sigla = value;
-                OnPropertyChanged("Sigla");
+                OnPropertyChanged(nameof(Sigla));
             }
         }
 
@@ -30,7 +30,7 @@ namespace Domain.Financeiro
             {
                 if (string.Equals(_Nome, value, StringComparison.Ordinal)) return;
                 _Nome = value;
-                OnPropertyChanged("Nome");
+                OnPropertyChanged(nameof(Nome));
             }
         }
     }
