@@ -238,7 +238,7 @@ namespace Domain.Estoques {
                 localDeArmazenagemDaMateriaPrima = Repositorio
                     .LocaisDeArmazenagem
                     .ConsultaLocal(IdLocalDeArmazenagemDaMateriaPrima)
-                        ?? throw new Exception($"Local de armazenagem da matéria prima não cadastrado!");
+                        ?? throw new Exception("Local de armazenagem da matéria prima não cadastrado!");
                 localDeArmazenagemDaMateriaPrima.Repositorio = localDeArmazenagemDaMateriaPrima.Repositorio ?? Repositorio;
 
                 return localDeArmazenagemDaMateriaPrima;
@@ -253,7 +253,7 @@ namespace Domain.Estoques {
                 anoAgricola = Repositorio
                     .AnosAgricolas
                     .ConsultaAno(data)
-                        ?? throw new Exception($"Ano não cadastrado!");
+                        ?? throw new Exception("Ano não cadastrado!");
                 anoAgricola.Repositorio = anoAgricola.Repositorio ?? Repositorio;
 
                 return anoAgricola;
