@@ -28,6 +28,6 @@ namespace Domain.ContabilidadeGerencial {
                 throw new Exception("Débitos e créditos do lançamento não conferem!");
         }
 
-        public List<Partida> Partidas { get; } = new List<Partida>() { };
+        public List<Partida> Partidas { get; } = new List<Partida>();
     }
 }

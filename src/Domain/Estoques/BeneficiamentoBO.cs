@@ -408,7 +408,7 @@ namespace Domain.Estoques {
             return lancamento;
         }
 
-        public List<ProdutoBO> Produtos { get; } = new List<ProdutoBO>() { };
+        public List<ProdutoBO> Produtos { get; } = new List<ProdutoBO>();
 
         private int idMateriaPrima;
         private int idLocalDeArmazenagemDaMateriaPrima;
